@@ -286,6 +286,15 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
         abilityUsed = Input.GetKeyDown(KeyCode.X) || mobileAbilityPressed;
         abilityHeld = abilityKeyHeld || mobileAbilityHeld;
         abilityReleased = (Input.GetKeyUp(KeyCode.X) && !mobileAbilityHeld) || (mobileAbilityReleased && !abilityKeyHeld);
+
+        // 숫자키 1/2/3 → Platform/Swing/Attack 선택
+        for (int key = 1; key <= 3; key++)
+        {
+            if (Input.GetKeyDown(KeyCode.Alpha0 + key))
+            {
+                ChangeSelectedAbility((BurgerAbilityType)key);
+            }
+        }
     }
 
     /// <summary>
@@ -1036,8 +1045,9 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
             return lastSafePosition;
         }
 
+        Vector2 resolvedSpawnPosition = lastSafePosition;
         bool didResolveSpawnPoint = spawnPoint != null &&
-            TryResolveSpawnPosition(spawnPoint.position, out Vector2 resolvedSpawnPosition);
+            TryResolveSpawnPosition(spawnPoint.position, out resolvedSpawnPosition);
 
         if (didResolveSpawnPoint && !IsBodyOverlappingLayer(resolvedSpawnPosition, deadLayer))
         {
