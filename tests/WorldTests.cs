@@ -112,7 +112,7 @@ public class WorldTests : GameTest
         Play("Z");
         Assert.True(transition.IsTransitioning);
         Assert.False(Find<AbilityRequirementInteractable>().CanInteract);
-        transition.LoadScene("level", 0f, 0f);
+        transition.LoadScene("other", 0f, 0f);
         Play("-", 12);
         Assert.InRange(fade.alpha, 0.3f, 0.7f);
         Play("-", 14);

@@ -16,15 +16,9 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool playOnAwake { get; set; } = true;
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = clip != null;
-            Debug.Log($"[Audio] {name}: {clip?.name}{(loop ? " (loop)" : "")}");
-        }
-
-        public void Stop() => isPlaying = false;
+        public void Play() => Debug.Log($"[Audio] {name}: {clip?.name}{(loop ? " (loop)" : "")}");
+        public void Stop() => Debug.Log($"[Audio] {name}: stop");
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) => Debug.Log($"[Audio] {name}: {oneShot.name}");
     }
 

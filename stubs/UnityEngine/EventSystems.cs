@@ -14,9 +14,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
     }
 
@@ -40,7 +38,7 @@ namespace UnityEngine.EventSystems
                         Execute<IDragHandler>(press.target, h => h.OnDrag(press.data));
                     continue;
                 }
-                var data = new PointerEventData { pointerId = touch.fingerId, position = touch.position, pressPosition = touch.position };
+                var data = new PointerEventData { position = touch.position };
                 GameObject target = Raycast(touch.position);
                 pressed[touch.fingerId] = (target, data);
                 Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));

@@ -7,19 +7,16 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3,
         A = 97, D = 100, M = 109, S = 115, W = 119, X = 120, Z = 122,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -49,7 +46,6 @@ namespace UnityEngine
                 fingerId = i,
                 position = p,
                 deltaPosition = i < last.Length ? p - last[i].position : Vector2.zero,
-                phase = i >= last.Length ? TouchPhase.Began : p == last[i].position ? TouchPhase.Stationary : TouchPhase.Moved,
             }).ToArray();
         }
 
