@@ -53,7 +53,8 @@ public static class Program
     public static string Status()
     {
         BurgerController burger = MonoSingleton<BurgerController>.I;
-        bool mapOpen = MonoSingleton<BurgerController>.IsInitialized && UnityEngine.Object.FindFirstObjectByType<MinimapSystem>()?.MapRoot.gameObject.activeSelf == true;
+        MinimapSystem minimap = UnityEngine.Object.FindFirstObjectByType<MinimapSystem>();
+        bool mapOpen = minimap != null && minimap.MapRoot.gameObject.activeSelf;
         return $"frame {Time.frameCount} pos {(Vector2)burger.transform.position} ability {burger.Ability.SelectedActiveAbility}"
             + $" unlocked [{string.Join(",", burger.Ability.GetUnlockedAbilities())}] collectables {burger.Collectable.UnlockedCount}"
             + $" map {(burger.IsMapUnlocked ? "unlocked" : "locked")}{(mapOpen ? ",open" : "")} scene {SceneManager.GetActiveScene().name}";

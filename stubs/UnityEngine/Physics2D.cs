@@ -48,12 +48,9 @@ namespace UnityEngine
         public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance)
         {
             Rigidbody2D body = attachedRigidbody;
-            Bounds self = bounds;
-            RaycastHit2D[] hits = Physics2D.Live()
-                .Where(c => c != this && (body == null || c.attachedRigidbody != body))
-                .Where(c => (!contactFilter.useLayerMask || ((1 << c.gameObject.layer) & contactFilter.layerMask) != 0) && (contactFilter.useTriggers || !c.isTrigger))
-                .Select(c => Physics2D.Sweep(self.center, self.size, direction, distance, c))
-                .Where(h => h.collider != null).OrderBy(h => h.distance).Take(results.Length).ToArray();
+            RaycastHit2D[] hits = Physics2D.Hits(bounds.center, bounds.size, direction, distance,
+                c => c != this && (body == null || c.attachedRigidbody != body) && (contactFilter.useTriggers || !c.isTrigger)
+                    && (!contactFilter.useLayerMask || ((1 << c.gameObject.layer) & contactFilter.layerMask) != 0)).Take(results.Length).ToArray();
             hits.CopyTo(results, 0);
             return hits.Length;
         }
@@ -122,9 +119,11 @@ namespace UnityEngine
         public static void SyncTransforms() { }
 
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance, int layerMask)
-            => Live().Where(c => ((1 << c.gameObject.layer) & layerMask) != 0)
-                .Select(c => Sweep(origin, size, direction, distance, c))
-                .Where(h => h.collider != null).OrderBy(h => h.distance).FirstOrDefault();
+            => Hits(origin, size, direction, distance, c => ((1 << c.gameObject.layer) & layerMask) != 0).FirstOrDefault();
+
+        // The nearest hit on each collider that passes the filter, nearest first.
+        internal static IEnumerable<RaycastHit2D> Hits(Vector2 center, Vector2 size, Vector2 direction, float distance, Func<Collider2D, bool> filter)
+            => Live().Where(filter).Select(c => Sweep(center, size, direction, distance, c)).Where(h => h.collider != null).OrderBy(h => h.distance);
 
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask)
             => Live().FirstOrDefault(c => ((1 << c.gameObject.layer) & layerMask) != 0 && c.Boxes().Any(b => Overlaps(new Bounds(point, size), b)));
