@@ -43,7 +43,7 @@ namespace UnityEngine
         public Bounds bounds => Boxes().Aggregate((a, b) => Encapsulate(a, b));
 
         internal abstract IEnumerable<Bounds> Boxes();
-        internal bool IsLive => !destroyed && isActiveAndEnabled;
+        internal bool IsLive => isActiveAndEnabled;
 
         public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance)
         {
