@@ -70,7 +70,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField)) || type.Assembly == typeof(Object).Assembly;
-                    if (!serialized || field.IsInitOnly || field.IsNotSerialized)
+                    if (!serialized || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)))
                         continue;
                     object value = field.GetValue(from);
                     if (value is Object reference && map.TryGetValue(reference, out Object mapped))
