@@ -200,7 +200,7 @@ namespace UnityEngine
                     body.position += velocity * dt;
                 body.linearVelocity = velocity;
             }
-            SendTriggers();
+            SendTriggers(live);
         }
 
         private static float Move(Rigidbody2D body, Collider2D own, Bounds[] solid, float delta, int axis)
@@ -226,9 +226,8 @@ namespace UnityEngine
             return delta;
         }
 
-        private static void SendTriggers()
+        private static void SendTriggers(Collider2D[] live)
         {
-            Collider2D[] live = Live().ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
