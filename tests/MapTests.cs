@@ -42,16 +42,16 @@ public class MapTests : GameTest
     [Fact]
     public void MinimapShowsTilesRoomsPlayerCollectablesAndPortals()
     {
-        Load(Wall, Spawn, "#..cH.U..P.#", Ground);
+        Load(Wall, Spawn, "#..cH..P.U.#", Ground);
         Play("-", 3);
         MinimapSystem map = Find<MinimapSystem>();
         var cells = Field<Dictionary<Vector2Int, MinimapRoomCell>>(map, "cells");
         MinimapRoomCell cell = cells.Values.First();
         Color Colour(int x, int y) => cells[new Vector2Int(x, y)].GetComponent<Image>().color;
-        Assert.Equal(10, cells.Count);
-        Assert.Equal(Field<Color>(cell, "currentColor"), Colour(1, 1));
-        Assert.Equal(Field<Color>(cell, "undiscoveredColor"), Colour(4, 0));
-        Assert.Equal(1f, Colour(4, 0).a);
+        Assert.Equal(2, cells.Count);
+        Assert.Equal(Field<Color>(cell, "currentColor"), Colour(0, 0));
+        Assert.Equal(Field<Color>(cell, "undiscoveredColor"), Colour(1, 0));
+        Assert.Equal(1f, Colour(1, 0).a);
         var texture = (Texture2D)Named("Tile Map Image").GetComponent<RawImage>().texture;
         Assert.Equal(Field<Color>(map, "tileColor"), texture.GetPixel(0, 0));
         Assert.Equal(0f, texture.GetPixel(5, 2).a);
@@ -63,7 +63,8 @@ public class MapTests : GameTest
         for (int i = 0; i < 40 && !portal.IsUnlocked; i++)
             Play("RightArrow");
         Play("-", 3);
-        Assert.Equal(Field<Color>(cell, "visitedColor"), Colour(1, 1));
+        Assert.Equal(Field<Color>(cell, "visitedColor"), Colour(0, 0));
+        Assert.Equal(Field<Color>(cell, "currentColor"), Colour(1, 0));
         Assert.True(portalMarker.gameObject.activeSelf);
         Assert.Equal(Field<Color>(map, "unlockedPortalMarkerColor"), portalMarker.GetComponent<Image>().color);
     }
