@@ -50,7 +50,7 @@ namespace UnityEngine
             Rigidbody2D body = attachedRigidbody;
             RaycastHit2D[] hits = Physics2D.Hits(bounds.center, bounds.size, direction, distance,
                 c => c != this && (body == null || c.attachedRigidbody != body) && (contactFilter.useTriggers || !c.isTrigger)
-                    && (!contactFilter.useLayerMask || ((1 << c.gameObject.layer) & contactFilter.layerMask) != 0)).Take(results.Length).ToArray();
+                    && (!contactFilter.useLayerMask || Physics2D.InLayers(c, contactFilter.layerMask))).Take(results.Length).ToArray();
             hits.CopyTo(results, 0);
             return hits.Length;
         }
@@ -118,15 +118,17 @@ namespace UnityEngine
 
         public static void SyncTransforms() { }
 
+        internal static bool InLayers(Collider2D collider, int layerMask) => ((1 << collider.gameObject.layer) & layerMask) != 0;
+
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance, int layerMask)
-            => Hits(origin, size, direction, distance, c => ((1 << c.gameObject.layer) & layerMask) != 0).FirstOrDefault();
+            => Hits(origin, size, direction, distance, c => InLayers(c, layerMask)).FirstOrDefault();
 
         // The nearest hit on each collider that passes the filter, nearest first.
         internal static IEnumerable<RaycastHit2D> Hits(Vector2 center, Vector2 size, Vector2 direction, float distance, Func<Collider2D, bool> filter)
             => Live().Where(filter).Select(c => Sweep(center, size, direction, distance, c)).Where(h => h.collider != null).OrderBy(h => h.distance);
 
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask)
-            => Live().FirstOrDefault(c => ((1 << c.gameObject.layer) & layerMask) != 0 && c.Boxes().Any(b => Overlaps(new Bounds(point, size), b)));
+            => Live().FirstOrDefault(c => InLayers(c, layerMask) && c.Boxes().Any(b => Overlaps(new Bounds(point, size), b)));
 
         // Where a box pushed along direction, up to distance, first touches one of the collider's boxes.
         internal static RaycastHit2D Sweep(Vector2 center, Vector2 size, Vector2 direction, float distance, Collider2D collider)

@@ -103,6 +103,13 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 PivotPoint => ScreenRect.position + Vector2.Scale(ScreenRect.size, pivot);
+        internal Vector2 PivotPoint
+        {
+            get
+            {
+                Rect area = ScreenRect;
+                return area.position + Vector2.Scale(area.size, pivot);
+            }
+        }
     }
 }
