@@ -91,6 +91,20 @@ public class MovementTests : GameTest
         Assert.Contains("respawn", Log.ToString());
         Assert.InRange(Position.x, 2f, 4.6f);
         Assert.Equal(1.4f, Position.y, 2);
+        // Touched while swinging: the release's launch doesn't carry past the respawn.
+        Log.GetStringBuilder().Clear();
+        Save(Unlocked(BurgerAbilityType.Swing));
+        Load("...........o..........", "......................", "......................", "......................",
+            "#....................#", "#.@.......^^^^^......#", "######################");
+        Play("RightArrow", 33);
+        Play("-", 10);
+        Play("Space", 8);
+        Play("Space+X");
+        for (int i = 0; i < 60 && !Log.ToString().Contains("respawn"); i++)
+            Play("X");
+        Vector2 safe = Position;
+        Play("-", 10);
+        Assert.Equal(safe.x, Position.x, 3);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        [NonSerialized] internal Vector2 force, impulse;
+        [NonSerialized] internal Vector2 force;
 
         public RigidbodyType2D bodyType { get; set; }
         public Vector2 linearVelocity { get; set; }
@@ -29,10 +29,11 @@ namespace UnityEngine
 
         public void AddForce(Vector2 value, ForceMode2D mode = ForceMode2D.Force)
         {
+            // A force acts in the next step; an impulse changes the velocity at once.
             if (mode == ForceMode2D.Force)
                 force += value;
             else
-                impulse += value;
+                linearVelocity += value / mass;
         }
     }
 
@@ -181,10 +182,10 @@ namespace UnityEngine
             {
                 if (body.bodyType == RigidbodyType2D.Static)
                     continue;
-                Vector2 velocity = body.linearVelocity + body.impulse / body.mass;
+                Vector2 velocity = body.linearVelocity;
                 if (body.bodyType == RigidbodyType2D.Dynamic)
                     velocity += (gravity * body.gravityScale + body.force / body.mass) * dt;
-                body.force = body.impulse = Vector2.zero;
+                body.force = Vector2.zero;
                 DistanceJoint2D joint = body.GetComponent<DistanceJoint2D>();
                 if (joint != null && joint.isActiveAndEnabled)
                 {
