@@ -950,7 +950,12 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
 
     public void RestoreSavedPosition(Vector2 position)
     {
-        lastSafePosition = position;
+        // 공중에서 저장된 위치는 안전 위치가 아니므로 그 아래의 안전한 바닥만 인정한다.
+        if (TryResolveSpawnPosition(position, out Vector2 groundPosition) && !IsBodyOverlappingLayer(groundPosition, deadLayer))
+        {
+            lastSafePosition = groundPosition;
+        }
+
         TeleportTo(position);
     }
 

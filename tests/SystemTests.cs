@@ -54,6 +54,12 @@ public class SystemTests : GameTest
         Assert.False(Find<CollectableItem>().gameObject.activeSelf);
         Assert.False(Find<AbilityUnlockPickup>().gameObject.activeSelf);
         Assert.False(Find<MapItem>().gameObject.activeSelf);
+        // Saved in mid-air over a hazard: one fall, then the respawn is at the spawn, not in the air again.
+        Save(new SaveData { sceneName = "level", position = new Vector2(6.5f, 4f) });
+        Load(Wall, Wall, Wall, "#.@..^^^^..#", Ground);
+        Play("-", 100);
+        Assert.Single(Log.ToString().Split('\n'), l => l.EndsWith("respawn"));
+        Assert.Equal(new Vector2(2.5f, 1.4f), Position);
     }
 
     [Fact]
