@@ -23,6 +23,8 @@ public class WorldTests : GameTest
         Load(Wall, Spawn, "#.mc.......#", Ground);
         Play("-", 3);
         Assert.True(Named("Key_Z").activeSelf);
+        Vector2 above = Camera.main.WorldToScreenPoint(Find<MapItem>().transform.position + new Vector3(0f, 1.2f, 0f));
+        Assert.True(RectTransformUtility.RectangleContainsScreenPoint((RectTransform)Named("Key_Z").transform, above, null));
         Assert.Null(Bubble);
         Play("Z");
         Assert.True(Burger.IsMapUnlocked);
@@ -42,6 +44,11 @@ public class WorldTests : GameTest
         Assert.Contains("collect", Log.ToString());
         Assert.False(Find<CollectableItem>().gameObject.activeSelf);
         Assert.Equal(new[] { 1 }, Saved.collectableIds);
+        Write("next", "firstId=2", Wall, Spawn, "#.c........#", Ground);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("next");
+        Play("-", 3);
+        Play("Z");
+        Assert.Equal(new[] { 1, 2 }, Saved.collectableIds);
     }
 
     [Fact]
