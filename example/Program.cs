@@ -37,7 +37,7 @@ public static class Program
     {
         string[] tokens = keys == "-" ? new string[0] : keys.Split('+');
         Vector2[] touches = tokens.Where(t => t.StartsWith("Touch@")).Select(Point).ToArray();
-        Vector2 mouse = tokens.Where(t => t.StartsWith("Mouse@")).Select(Point).LastOrDefault();
+        Vector2 mouse = tokens.Where(t => t.StartsWith("Mouse@")).Select(Point).DefaultIfEmpty(Input.mousePosition).Last();
         float wheel = tokens.Where(t => t.StartsWith("Wheel@")).Select(t => float.Parse(t.Substring(6), CultureInfo.InvariantCulture)).Sum();
         KeyCode[] held = tokens.Where(t => !t.Contains('@')).Select(Enum.Parse<KeyCode>).ToArray();
         for (int i = 0; i < frames; i++)

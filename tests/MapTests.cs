@@ -32,6 +32,9 @@ public class MapTests : GameTest
         Play("Touch@800,540+Touch@1100,540");
         Play("Touch@900,540+Touch@1000,540");
         Assert.Equal(1.85f, rooms.localScale.x, 3);
+        Play("Mouse@960,540");
+        Play("Wheel@1");
+        Assert.Equal(2f, rooms.localScale.x, 3);
         Play("-");
         Play("Touch@1840,1000");
         Play("-");
