@@ -327,7 +327,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
 
         // W/S 계속 누르면 오름 or 내려옴
 
-        if (!isClimbing && Mathf.Abs(verticalInput) > 0.01f)
+        if (!isClimbing && Mathf.Abs(verticalInput) > 0.01f && rb.linearVelocity.y <= 0f)
         {
             isClimbing = true;
             // 등반 시작 시 수평 속도 초기화 (관성 제거)

@@ -80,6 +80,10 @@ public class MovementTests : GameTest
         Play("W", 40);
         Play("Space", 5);
         Assert.True(Position.y > 4.5f);
+        Play("-", 40);
+        Play("W", 40);
+        Play("W+Space", 5);
+        Assert.True(Position.y > 4.5f);
     }
 
     [Fact]
