@@ -601,7 +601,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
 
     private void UseSwingAbility()
     {
-        SwingPoint swingPoint = FindSwingPoint();
+        SwingPoint swingPoint = SwingTarget;
         if (swingPoint == null)
         {
             return;

@@ -26,6 +26,12 @@ public class MobileInputButton : MonoBehaviour, IPointerDownHandler, IPointerUpH
         SetHeld(false);
     }
 
+    // 씬 전환 등으로 손 뗌을 못 받고 사라져도 입력이 남지 않게
+    private void OnDisable()
+    {
+        SetHeld(false);
+    }
+
     private void SetHeld(bool isHeld)
     {
         if (action == ButtonAction.Jump)

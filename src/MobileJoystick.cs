@@ -21,4 +21,10 @@ public class MobileJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, 
     {
         MobileInputBridge.SetMove(Vector2.zero);
     }
+
+    // 씬 전환 등으로 손 뗌을 못 받고 사라져도 입력이 남지 않게
+    private void OnDisable()
+    {
+        MobileInputBridge.SetMove(Vector2.zero);
+    }
 }

@@ -83,6 +83,7 @@ public class AbilityTests : GameTest
     [Fact]
     public void SwingHangsFromThePointPumpsAndLaunches()
     {
+        Input.touchSupported = true;
         Save(Unlocked(Swing));
         Load(Wall, "#.....o....#", Wall, Wall, "#..@.......#", Ground);
         Play("-", 3);
@@ -95,11 +96,12 @@ public class AbilityTests : GameTest
         Assert.True(Named("Arrow2").activeSelf);
         Assert.False(Named("Arrow").activeSelf);
         Assert.True(Named("Swing Line").GetComponent<LineRenderer>().enabled);
-        Play("X+RightArrow", 10);
+        Play("X+RightArrow+Touch@1650,200");
+        Play("X+RightArrow", 9);
         Assert.Equal(joint.distance, Vector2.Distance(Position, joint.connectedAnchor), 1);
         Assert.True(Velocity.x > 3f);
         Play("-");
-        Assert.True(joint == null);
+        Assert.True(Burger.GetComponent<DistanceJoint2D>() == null);
         Assert.False(Named("Swing Line").GetComponent<LineRenderer>().enabled);
         Assert.True(Velocity.x > 3f);
     }

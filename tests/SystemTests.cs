@@ -91,5 +91,20 @@ public class SystemTests : GameTest
         Play("Touch@240,200");
         Engine.SetPause(true);
         Assert.Equal(Vector2.zero, MobileInputBridge.Move);
+        Play("Touch@300,200+Touch@1500,200");
+        Play("Touch@1500,200");
+        Assert.Equal(Vector2.zero, MobileInputBridge.Move);
+        Assert.True(MobileInputBridge.JumpHeld);
+        Play("-");
+        // Held through a scene load: the new scene's controls never saw that finger press.
+        Write("next", Wall, Spawn, Ground);
+        Save(Unlocked(Attack));
+        Load("scene=next", "requires=Attack", Wall, Spawn, "#.A........#", Ground);
+        Play("-", 3);
+        for (int i = 0; i < 200 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "level"; i++)
+            Play("Touch@300,200+Touch@1800,200");
+        Play("-");
+        Assert.Equal("next", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(Vector2.zero, MobileInputBridge.Move);
     }
 }

@@ -37,15 +37,35 @@ namespace UnityEngine
             held = new HashSet<KeyCode>(keys);
         }
 
-        /// <summary>Host: the fingers on the screen during the next frame; finger i continues finger i of the last frame.</summary>
+        /// <summary>Host: the fingers on the screen during the next frame. A finger that stays put is the same finger;
+        /// the others continue the last frame's remaining fingers in order, and any more are new fingers.</summary>
         public static void SetTouches(params Vector2[] positions)
         {
-            Touch[] last = touches;
+            List<Touch> left = touches.ToList();
+            int newId = touches.Select(t => t.fingerId + 1).DefaultIfEmpty(0).Max();
+            var from = new Touch?[positions.Length];
+            for (int i = 0; i < positions.Length; i++)
+            {
+                int same = left.FindIndex(t => t.position == positions[i]);
+                if (same >= 0)
+                {
+                    from[i] = left[same];
+                    left.RemoveAt(same);
+                }
+            }
+            for (int i = 0; i < positions.Length && left.Count > 0; i++)
+            {
+                if (from[i] == null)
+                {
+                    from[i] = left[0];
+                    left.RemoveAt(0);
+                }
+            }
             touches = positions.Select((p, i) => new Touch
             {
-                fingerId = i,
+                fingerId = from[i]?.fingerId ?? newId++,
                 position = p,
-                deltaPosition = i < last.Length ? p - last[i].position : Vector2.zero,
+                deltaPosition = p - (from[i]?.position ?? p),
             }).ToArray();
         }
 
