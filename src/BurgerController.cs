@@ -53,7 +53,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
     private bool jumpReleased;
 
     private bool isParachuting;
-    private bool abilityUsed;
+    private bool abilityPressed;
     private bool abilityHeld;
     private bool abilityReleased;
 
@@ -283,7 +283,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
         bool mobileAbilityHeld = MobileInputBridge.AbilityHeld;
         bool mobileAbilityPressed = MobileInputBridge.ConsumeAbilityPressed();
         bool mobileAbilityReleased = MobileInputBridge.ConsumeAbilityReleased();
-        abilityUsed = Input.GetKeyDown(KeyCode.X) || mobileAbilityPressed;
+        abilityPressed = Input.GetKeyDown(KeyCode.X) || mobileAbilityPressed;
         abilityHeld = abilityKeyHeld || mobileAbilityHeld;
         abilityReleased = (Input.GetKeyUp(KeyCode.X) && !mobileAbilityHeld) || (mobileAbilityReleased && !abilityKeyHeld);
 
@@ -536,9 +536,9 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
             controlAmount = isInputMoving ? airAcceleration : airDeceleration;
         }
 
-        float movementforce = velocityDifference * controlAmount;
+        float movementForce = velocityDifference * controlAmount;
 
-        rb.AddForce(Vector2.right * movementforce);
+        rb.AddForce(Vector2.right * movementForce);
 
     }
 
@@ -744,7 +744,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
     /// </summary>
     private void UseActiveAbility()
     {
-        if (!abilityUsed)
+        if (!abilityPressed)
         {
             return;
         }
@@ -1029,7 +1029,7 @@ public class BurgerController : MonoSingleton<BurgerController>, IMonoSingleton
         jumpPressed = false;
         jumpHeld = false;
         jumpReleased = false;
-        abilityUsed = false;
+        abilityPressed = false;
         abilityHeld = false;
         abilityReleased = false;
         MobileInputBridge.ResetAll();
