@@ -75,9 +75,9 @@ public class AbilityRequirementInteractable : Interactable
     private int GetAllAbilityCount()
     {
         int count = 0;
-        foreach (object value in Enum.GetValues(typeof(BurgerAbilityType)))
+        foreach (BurgerAbilityType ability in Enum.GetValues(typeof(BurgerAbilityType)))
         {
-            if ((BurgerAbilityType)value != BurgerAbilityType.None)
+            if (ability != BurgerAbilityType.None)
                 count++;
         }
 
@@ -87,9 +87,8 @@ public class AbilityRequirementInteractable : Interactable
     private int GetUnlockedAllAbilityCount()
     {
         int unlockedCount = 0;
-        foreach (object value in Enum.GetValues(typeof(BurgerAbilityType)))
+        foreach (BurgerAbilityType ability in Enum.GetValues(typeof(BurgerAbilityType)))
         {
-            BurgerAbilityType ability = (BurgerAbilityType)value;
             if (ability != BurgerAbilityType.None && MonoSingleton<BurgerController>.I.Ability.IsUnlocked(ability))
                 unlockedCount++;
         }

@@ -168,8 +168,8 @@ public class InteractionSystem : MonoSingleton<InteractionSystem>, IMonoSingleto
         if (mainCamera == null)
             return false;
 
-        Vector3 screenOffset = useSpeechBubbleOffset ? speechBubbleWorldOffset : zKeyWorldOffset;
-        Vector3 fixedWorldPosition = target.transform.position + screenOffset;
+        Vector3 worldOffset = useSpeechBubbleOffset ? speechBubbleWorldOffset : zKeyWorldOffset;
+        Vector3 fixedWorldPosition = target.transform.position + worldOffset;
         Vector3 screenPosition = mainCamera.WorldToScreenPoint(fixedWorldPosition);
 
         if (screenPosition.z < 0f)

@@ -600,10 +600,10 @@ public class MinimapSystem : MonoBehaviour
         {
             bool isCurrent = pair.Key == currentRoom;
             bool isVisited = visitedRooms.Contains(pair.Key);
-            bool shouldPrepareCell = !showOnlyVisited || isVisited || isCurrent;
+            bool shouldShowCell = !showOnlyVisited || isVisited || isCurrent;
             bool isUndiscovered = !isVisited && !isCurrent;
 
-            pair.Value.gameObject.SetActive(shouldPrepareCell);
+            pair.Value.gameObject.SetActive(shouldShowCell);
             pair.Value.Apply(isVisited, isCurrent);
             SetCellLayer(pair.Value, isUndiscovered);
         }
