@@ -10,7 +10,7 @@ public class MovementTests : GameTest
         float peak = Position.y;
         for (int i = 0; i < frames; i++)
         {
-            Play(i < 1 || keys != "-" ? keys : "-");
+            Play(keys);
             peak = Mathf.Max(peak, Position.y);
         }
         return peak;

@@ -1,7 +1,6 @@
 // A plain stand-in for the Unity engine: Tilemap cells (cell size 1) and a collider box per tile.
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 namespace UnityEngine.Tilemaps
 {
